@@ -1,0 +1,2 @@
+<%@ Page Language="C#" Inherits="PelvoZa.MapServer.Default" %>
+<html><body>District map server</body></html>

@@ -1,0 +1,16 @@
+delete from region_data where layer > 900;
+delete from data_entry where id > 9000;
+delete from data_part where id > 900;
+delete from region where layer > 900;
+delete from layer where id > 900;
+delete from plan_type where name = 'House';
+delete from census_geometry;
+delete from cloud_file where directory = 'test';
+insert into layer values (901, 'Tracts'), (902, 'Blocks');
+insert into region values (901, 1, 'POLYGON((0 0,2 0,2 1,0 1,0 0))'), (902, 1, 'POLYGON((0 0,1 0,1 1,0 1,0 0))'), (902, 2, 'POLYGON((1 0,1.5 0.0001,2 0,2 1,1 1,1 0))');
+insert into data_part values (901, 'People');
+insert into data_entry values (9011, 902, 901, 'Total', null, 'B01001'), (9012, 902, 901, 'Male', 9011, 'B01001'), (9013, 902, 901, 'Homes', null, null);
+insert into region_data values (902, 1, 9011, 10), (902, 1, 9012, 4), (902, 1, 9013, 7), (902, 2, 9011, 20);
+insert into plan_type values ('House', 3, '2026-01-01');
+insert into census_geometry values ('2026-01-01', 'geo');
+insert into cloud_file values ('test', 'a.txt', '2026-01-01', 'hi');
