@@ -134,7 +134,10 @@ namespace PelvoZa.libServiceBusinessRules
 
         public static DataDictionaryDenominatorSTO GetDataDictionaryDenominators(string iDataPartIDList) => new DataDictionaryDenominatorSTO { Denominators = Db.Map<int, int>("select id, denominator from data_entry where part = any(@p0) and denominator is not null", Db.Split(iDataPartIDList)) };
 
-        public static DataDictionarySTO GetLayerDataDictionary(int layerID) => new DataDictionarySTO { Names = Db.Map<int, string>("select id, name from data_entry where layer = @p0", layerID),
-            Parts = Db.Map<int, int>("select id, part from data_entry where layer = @p0", layerID) };
+        public static DataDictionarySTO GetLayerDataDictionary(int layerID)
+        {
+            var rows = Db.Rows("select id, name, part from data_entry where layer = @p0", layerID);
+            return new DataDictionarySTO { Names = rows.ToDictionary(r => (int)r[0], r => (string)r[1]), Parts = rows.ToDictionary(r => (int)r[0], r => (int)r[2]) };
+        }
     }
 }
