@@ -35,8 +35,7 @@ namespace PelvoZa.MapServer
         public CensusGeometrySTO StartupGetCensusGeometry(DateTime clientFileTimestamp)
         {
 
-            CensusGeometrySTO sto = CensusGeometry.GetCensusGeometry(clientFileTimestamp);
-            return sto;
+            return CensusGeometry.GetCensusGeometry(clientFileTimestamp);
         }
         /// <summary>
         /// The timestamp is passed through unchanged, as with the census geometry call, to compare
@@ -45,14 +44,12 @@ namespace PelvoZa.MapServer
         public DistrictPlanTypeSTO StartupGetDistrictPlanTypes(DateTime clientFileTimestamp)
         {
 
-            DistrictPlanTypeSTO sto = DistrictPlanTypes.GetDistrictPlanTypes(clientFileTimestamp);
-            return sto;
+            return DistrictPlanTypes.GetDistrictPlanTypes(clientFileTimestamp);
         }
         public LayerSTO StartupGetLayers()
         {
 
-            LayerSTO sto = AppLayers.GetLayers();
-            return sto;
+            return AppLayers.GetLayers();
         }
         //*************************************
         //Cloud
@@ -61,15 +58,12 @@ namespace PelvoZa.MapServer
         {
             // The request is passed straight to the business layer, so any check on which files
             // may be read has to happen there.
-            FileSTO sto = File.GetCloudFile(fileToGet);
-            return sto;
+            return File.GetCloudFile(fileToGet);
         }
         public FileInfoSTO GetCloudFileInfo(string directoryName)
         {
             // Lists the stored blob files under one directory name.
-            FileInfoSTO fileListSTO = File.GetBlobFileInfo(directoryName);
-
-            return fileListSTO;
+            return File.GetBlobFileInfo(directoryName);
         }
 
 
@@ -87,8 +81,7 @@ namespace PelvoZa.MapServer
         //District Shape
         public DistrictShapeSTO GetDistrictShape(byte[] compressedShapeList, int districtID)
         {
-            DistrictShapeSTO sto = DistrictShape.GetDistrictShape(compressedShapeList, districtID);
-            return sto;
+            return DistrictShape.GetDistrictShape(compressedShapeList, districtID);
         }
         /// <summary>
         /// The same DTO type carries both the request and the reply.
