@@ -36,8 +36,8 @@ namespace PelvoZa.MapServer
 
 
         /// <summary>
-        /// Parameter names differ from the server class, which is harmless because only the order
-        /// and the types reach the service.
+        /// Parameter names differ from the server class, which is harmless because the messages
+        /// take their names from this interface.
         /// </summary>
         [OperationContract]
         DistrictShapeSTO GetDistrictShape(byte[] iCompressedShapeList, int iDistrictID);
@@ -70,17 +70,13 @@ namespace PelvoZa.MapServer
         [OperationContract]
         RegionIDsSTO GetRegionIDsInView(int iLayerID, double iNorth, double iEast, double iSouth, double iWest);
 
-        /// <summary>
-        /// List&lt;Int32&gt; is the same type as List&lt;int&gt; in the service class, so both
-        /// sides serialize the region IDs identically.
-        /// </summary>
         [OperationContract]
-        RegionsShapesSTO GetRegionListShapes(double zoomLevel, int iTargetLayerID, List<Int32> iRegionIDList);
+        RegionsShapesSTO GetRegionListShapes(double zoomLevel, int iTargetLayerID, List<int> iRegionIDList);
 
         //*************************************
         //Regions Data
         [OperationContract]
-        LayerRegionsDataSTO GetRegionListData(int iTargetLayerID, List<Int32> iRegionIDList, string iSourceLayerIDList, string iDictionaryIDList);
+        LayerRegionsDataSTO GetRegionListData(int iTargetLayerID, List<int> iRegionIDList, string iSourceLayerIDList, string iDictionaryIDList);
 
         [OperationContract]
         DataDictionaryDenominatorSTO GetDataDictionaryDenominators(string iDataPartIDList);
